@@ -8,7 +8,7 @@ using DevExpress.Utils;
 
 namespace DevExpress.Utils
 {
-    public enum DefaultBoolean { Default, True, False }
+    public enum DefaultBoolean { Default, True }
 
     public class ToolTipItem
     {
@@ -34,7 +34,7 @@ namespace DevExpress.Utils
 
 namespace DevExpress.XtraBars
 {
-    public enum BarItemVisibility { Always, Never }
+    public enum BarItemVisibility { Always }
 
     public delegate void ItemClickEventHandler(object sender, ItemClickEventArgs e);
 
