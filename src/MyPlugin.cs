@@ -253,9 +253,8 @@ namespace WireCAD10_1Clouds
                     ws.ActiveDrawing.Prompt("Enter Distance");
                     object userValue = ws.ActiveDrawing.ActionUtility.getUserString();
                     double dSeg = 0;
-                    // Unparsable text keeps the old distance. Zero or negative values are not
-                    // rejected here.
-                    if (double.TryParse(userValue.ToString(), out dSeg))
+                    // Unparsable text, a cancel, zero or a negative value keeps the old distance.
+                    if (double.TryParse(userValue?.ToString(), out dSeg) && dSeg > 0)
                     {
                         Settings.RDist = dSeg;
                         Settings.Save();
@@ -266,7 +265,7 @@ namespace WireCAD10_1Clouds
                     ws.ActiveDrawing.Prompt("Enter Bulge");
                     object userValue = ws.ActiveDrawing.ActionUtility.getUserString();
                     double dBulg = 0;
-                    if (double.TryParse(userValue.ToString(), out dBulg))
+                    if (double.TryParse(userValue?.ToString(), out dBulg))
                     {
                         Settings.RBulge = dBulg;
                         Settings.Save();

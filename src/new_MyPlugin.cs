@@ -93,9 +93,10 @@ namespace WireCAD10_1Clouds
                     ws.ActiveDrawing.Prompt("Enter Segment Count");
                     object userValue = ws.ActiveDrawing.ActionUtility.getUserString();
                     int iValue = 0;
-                    // Text that does not parse is ignored and the previous count is kept. The
-                    // value is saved at once, so it persists beyond this command.
-                    if (Int32.TryParse(userValue.ToString(), out iValue))
+                    // Text that does not parse, a cancel, zero or a negative count is ignored and
+                    // the previous count is kept. The value is saved at once, so it persists beyond
+                    // this command.
+                    if (Int32.TryParse(userValue?.ToString(), out iValue) && iValue > 0)
                     {
                         MyPlugin.Settings.CSegCount = Convert.ToInt32(iValue);
                         MyPlugin.Settings.Save();
@@ -106,7 +107,7 @@ namespace WireCAD10_1Clouds
                     ws.ActiveDrawing.Prompt("Enter Bulge Factor");
                     object userValue = ws.ActiveDrawing.ActionUtility.getUserString();
                     double dValue = 0;
-                    if (double.TryParse(userValue.ToString(), out dValue))
+                    if (double.TryParse(userValue?.ToString(), out dValue))
                     {
                         MyPlugin.Settings.CBulge = dValue;
                         MyPlugin.Settings.Save();
@@ -254,7 +255,7 @@ namespace WireCAD10_1Clouds
                     ws.ActiveDrawing.Prompt("Enter Segment Count");
                     object userValue = ws.ActiveDrawing.ActionUtility.getUserString();
                     int iValue = 0;
-                    if (Int32.TryParse(userValue.ToString(), out iValue))
+                    if (Int32.TryParse(userValue?.ToString(), out iValue) && iValue > 0)
                     {
                         MyPlugin.Settings.ESegCount = Convert.ToInt32(iValue);
                         MyPlugin.Settings.Save();
@@ -265,7 +266,7 @@ namespace WireCAD10_1Clouds
                     ws.ActiveDrawing.Prompt("Enter Bulge Factor");
                     object userValue = ws.ActiveDrawing.ActionUtility.getUserString();
                     double dValue = 0;
-                    if (double.TryParse(userValue.ToString(), out dValue))
+                    if (double.TryParse(userValue?.ToString(), out dValue))
                     {
                         MyPlugin.Settings.EBulge = dValue;
                         MyPlugin.Settings.Save();

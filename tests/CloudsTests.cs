@@ -121,12 +121,17 @@ public class CloudsTests : IDisposable
     }
 
     [Fact]
-    public void AnOptionValueThatIsNoNumberKeepsTheOldValue()
+    public void AnOptionValueThatIsNoPositiveNumberOrIsCancelledKeepsTheOldValue()
     {
-        Run("rcloud", "B", "0.5", "D", "abc", "0,0", "3,2");
+        Run("rcloud", "B", "0.5", "D", "abc", "D", "0", "0,0", "3,2");
         var cloud = Entities.Single();
         Assert.Equal(10, cloud.VertexList.Count);
         Assert.All(cloud.VertexList, vertex => Assert.Equal(0.5, vertex.Bulge));
+
+        // The input ends at each value prompt, as a cancel there does.
+        foreach (var replies in new[] { "rcloud D", "rcloud B", "ccloud S 0 S", "ccloud B", "ecloud S 0 S", "ecloud B" })
+            Run(replies.Split(' ')[0], replies.Split(' ').Skip(1).ToArray());
+        Assert.Equal(new[] { 32, 32 }, new[] { MyPlugin.Settings.CSegCount, MyPlugin.Settings.ESegCount });
     }
 
     [Fact]
