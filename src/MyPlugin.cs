@@ -299,10 +299,8 @@ namespace WireCAD10_1Clouds
                     vdPolyline pol = new vdPolyline();
                     pol.SetUnRegisterDocument(ws.ActiveDrawing);
                     pol.setDocumentDefaults();
-                    BaseAction vdAction = ws.ActiveDrawing.ActiveLayOut.OverAllActiveAction;
-                    // The box spans the first corner and the final mouse location, in either drag
-                    // direction.
-                    Box bb = new Box(fGPoint, vdAction.MouseLocation);
+                    // The box spans the two picked corners, in either drag direction.
+                    Box bb = new Box(fGPoint, sGPoint);
                     Vertexes vertList = GetRectCloudVertexs(fGPoint, bb, Settings.RDist, Settings.RDist, Settings.RBulge);
                     pol.VertexList = vertList;
                     ws.ActiveDrawing.ActiveLayOut.Entities.AddItem(pol);

@@ -145,10 +145,8 @@ namespace WireCAD10_1Clouds
                     vdPolyline pol = new vdPolyline();
                     pol.SetUnRegisterDocument(ws.ActiveDrawing);
                     pol.setDocumentDefaults();
-                    BaseAction vdAction = ws.ActiveDrawing.ActiveLayOut.OverAllActiveAction;
-                    // The radius comes from the final mouse location of the active action, not
-                    // from sGPoint, so it matches the last preview frame.
-                    Box bb = new Box(fGPoint, vdAction.MouseLocation);
+                    // The radius comes from the picked end point, typed or snapped alike.
+                    Box bb = new Box(fGPoint, sGPoint);
                     Vertexes vertList = GetCircleCloudVertexs(bb.Width, MyPlugin.Settings.CSegCount, MyPlugin.Settings.CBulge);
                     pol.VertexList = vertList;
 
@@ -302,10 +300,9 @@ namespace WireCAD10_1Clouds
                     vdPolyline pol = new vdPolyline();
                     pol.SetUnRegisterDocument(ws.ActiveDrawing);
                     pol.setDocumentDefaults();
-                    BaseAction vdAction = ws.ActiveDrawing.ActiveLayOut.OverAllActiveAction;
-                    // Both axes come from the final mouse location of the active action. A
-                    // horizontal or vertical drag gives a zero axis.
-                    Box bb = new Box(fGPoint, vdAction.MouseLocation);
+                    // Both axes come from the picked corner. A horizontal or vertical drag gives
+                    // a zero axis.
+                    Box bb = new Box(fGPoint, sGPoint);
                     Vertexes vertList = GetElipseCloudVertexs(bb, MyPlugin.Settings.ESegCount, MyPlugin.Settings.EBulge);
                     pol.VertexList = vertList;
 
