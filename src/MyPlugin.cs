@@ -86,13 +86,15 @@ namespace WireCAD10_1Clouds
                  += new WireCAD.Delegates.QueryCustomMenuItemsDelegate(MyPlugin_QueryCustomMenuItems);
         }
         /// <summary>
-        /// Only the commands are unregistered. The menu handler added in Load stays attached.
+        /// Unregisters the commands and detaches the menu handler added in Load.
         /// </summary>
         public void Unload(IWorkspace ws)
         {
             ws.Commands.UnRegisterCommand(ci);
             ws.Commands.UnRegisterCommand(ciC);
             ws.Commands.UnRegisterCommand(ciE);
+            ((WireCAD.Workspace)ws).QueryCustomMenuItems
+                 -= new WireCAD.Delegates.QueryCustomMenuItemsDelegate(MyPlugin_QueryCustomMenuItems);
         }
         /// <summary>
         /// Runs for every form that asks for menu items. Only the drawing form gets the Clouds
