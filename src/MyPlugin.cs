@@ -217,7 +217,7 @@ namespace WireCAD10_1Clouds
             pol.PenColor.ColorIndex = 2;
 
             // Draw preview at right place
-            int v = (int)pol.Draw((vdRender)vdAction.Render);
+            pol.Draw((vdRender)vdAction.Render);
             cancel = true;
         }
         /// <summary>

@@ -50,7 +50,7 @@ namespace WireCAD10_1Clouds
             pol.PenColor.ColorIndex = 2;
 
             // Draw preview at right place
-            int v = (int)pol.Draw((vdRender)vdAction.Render);
+            pol.Draw((vdRender)vdAction.Render);
             // Without this the action also draws its default rubber-band line over the preview.
             cancel = true;
         }
@@ -98,7 +98,7 @@ namespace WireCAD10_1Clouds
                     // this command.
                     if (Int32.TryParse(userValue?.ToString(), out iValue) && iValue > 0)
                     {
-                        MyPlugin.Settings.CSegCount = Convert.ToInt32(iValue);
+                        MyPlugin.Settings.CSegCount = iValue;
                         MyPlugin.Settings.Save();
                     }
                 }
@@ -150,9 +150,8 @@ namespace WireCAD10_1Clouds
                     Vertexes vertList = GetCircleCloudVertexs(bb.Width, MyPlugin.Settings.CSegCount, MyPlugin.Settings.CBulge);
                     pol.VertexList = vertList;
 
-                    var sp = fGPoint;
                     Matrix matrix = new Matrix();
-                    matrix.TranslateMatrix(sp.x, sp.y, sp.z);
+                    matrix.TranslateMatrix(fGPoint.x, fGPoint.y, fGPoint.z);
 
                     pol.Transformby(matrix);
                     ws.ActiveDrawing.ActiveLayOut.Entities.AddItem(pol);
@@ -215,7 +214,7 @@ namespace WireCAD10_1Clouds
             pol.PenColor.ColorIndex = 2;
 
             // Draw preview at right place
-            int v = (int)pol.Draw((vdRender)vdAction.Render);
+            pol.Draw((vdRender)vdAction.Render);
             cancel = true;
         }
         /// <summary>
@@ -255,7 +254,7 @@ namespace WireCAD10_1Clouds
                     int iValue = 0;
                     if (Int32.TryParse(userValue?.ToString(), out iValue) && iValue > 0)
                     {
-                        MyPlugin.Settings.ESegCount = Convert.ToInt32(iValue);
+                        MyPlugin.Settings.ESegCount = iValue;
                         MyPlugin.Settings.Save();
                     }
                 }
@@ -306,9 +305,8 @@ namespace WireCAD10_1Clouds
                     Vertexes vertList = GetElipseCloudVertexs(bb, MyPlugin.Settings.ESegCount, MyPlugin.Settings.EBulge);
                     pol.VertexList = vertList;
 
-                    var sp = fGPoint;
                     Matrix matrix = new Matrix();
-                    matrix.TranslateMatrix(sp.x, sp.y, sp.z);
+                    matrix.TranslateMatrix(fGPoint.x, fGPoint.y, fGPoint.z);
 
                     pol.Transformby(matrix);
                     ws.ActiveDrawing.ActiveLayOut.Entities.AddItem(pol);

@@ -111,12 +111,8 @@ namespace VectorDraw.Professional.vdFigures
         public void SetUnRegisterDocument(vdDocument doc) { }
         public void setDocumentDefaults() { }
         public void Transformby(Matrix matrix) => VertexList.ForEach(matrix.Transform);
-        /// <summary>Hands the figure to the render and returns how many figures it holds.</summary>
-        public int Draw(vdRender render)
-        {
-            render.Figures.Add(this);
-            return render.Figures.Count;
-        }
+        /// <summary>Hands the figure to the render.</summary>
+        public void Draw(vdRender render) => render.Figures.Add(this);
         /// <summary>Nothing is painted, so nothing is to be repainted.</summary>
         public void Invalidate() { }
     }
